@@ -1,0 +1,99 @@
+namespace coLinuxManager
+{
+	using System;
+	using System.Drawing;
+	using System.ComponentModel;
+	using System.Windows.Forms;
+
+	/// <summary>
+	/// The main window: shows whether coLinux is running and opens the settings.
+	/// </summary>
+	public class FormMain : System.Windows.Forms.Form
+	{
+		private System.Windows.Forms.Label lblStatus;
+		private System.Windows.Forms.Button btnSettings;
+		private System.ComponentModel.Container components = null;
+
+		public FormMain()
+		{
+			//
+			// Required for Windows Form Designer support
+			//
+			InitializeComponent();
+		}
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if (components != null) 
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		#region Windows Form Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.lblStatus = new System.Windows.Forms.Label();
+			this.btnSettings = new System.Windows.Forms.Button();
+			this.SuspendLayout();
+			// 
+			// lblStatus
+			// 
+			this.lblStatus.Location = new System.Drawing.Point(16, 16);
+			this.lblStatus.Name = "lblStatus";
+			this.lblStatus.Size = new System.Drawing.Size(200, 24);
+			this.lblStatus.TabIndex = 0;
+			this.lblStatus.Text = "Checking coLinux...";
+			// 
+			// btnSettings
+			// 
+			this.btnSettings.Location = new System.Drawing.Point(16, 48);
+			this.btnSettings.Name = "btnSettings";
+			this.btnSettings.TabIndex = 1;
+			this.btnSettings.Text = "Settings";
+			this.btnSettings.Click += new System.EventHandler(this.btnSettings_Click);
+			// 
+			// FormMain
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.ClientSize = new System.Drawing.Size(232, 85);
+			this.Controls.AddRange(new System.Windows.Forms.Control[] {
+																		  this.btnSettings,
+																		  this.lblStatus});
+			this.Name = "FormMain";
+			this.Text = "coLinux Manager";
+			this.ResumeLayout(false);
+
+		}
+		#endregion
+
+		/// <summary>
+		/// The main entry point for the application.
+		/// </summary>
+		[STAThread]
+		static void Main() 
+		{
+			Application.Run(new FormMain());
+		}
+
+		// Called by LinuxManagerTimer every time its polling interval elapses.
+		public void ElapsedCheck()
+		{
+		}
+
+		private void btnSettings_Click(object sender, System.EventArgs e)
+		{
+		}
+	}
+}
