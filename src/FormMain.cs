@@ -3,6 +3,7 @@ namespace coLinuxManager
 	using System;
 	using System.Drawing;
 	using System.ComponentModel;
+	using System.Diagnostics;
 	using System.Windows.Forms;
 
 	/// <summary>
@@ -12,6 +13,7 @@ namespace coLinuxManager
 	{
 		private System.Windows.Forms.Label lblStatus;
 		private System.Windows.Forms.Button btnSettings;
+		private LinuxManagerTimer objTimer;
 		private System.ComponentModel.Container components = null;
 
 		public FormMain()
@@ -20,6 +22,8 @@ namespace coLinuxManager
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
+
+			objTimer = new LinuxManagerTimer(this);
 		}
 
 		/// <summary>
@@ -73,6 +77,8 @@ namespace coLinuxManager
 																		  this.lblStatus});
 			this.Name = "FormMain";
 			this.Text = "coLinux Manager";
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.FormMain_Closing);
+			this.Load += new System.EventHandler(this.FormMain_Load);
 			this.ResumeLayout(false);
 
 		}
@@ -87,9 +93,27 @@ namespace coLinuxManager
 			Application.Run(new FormMain());
 		}
 
-		// Called by LinuxManagerTimer every time its polling interval elapses.
+		private void FormMain_Load(object sender, System.EventArgs e)
+		{
+			objTimer.StartTimer();
+		}
+
+		private void FormMain_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			// No tick may reach a closed window.
+			objTimer.StopTimer();
+		}
+
+		// Called by LinuxManagerTimer on a thread-pool thread every time its polling interval
+		// elapses; the label is set on the form's own thread.
 		public void ElapsedCheck()
 		{
+			string strStatus = "coLinux is not running";
+			if (Process.GetProcessesByName("colinux-daemon").Length > 0)
+			{
+				strStatus = "coLinux is running";
+			}
+			this.BeginInvoke(new MethodInvoker(delegate { lblStatus.Text = strStatus; }));
 		}
 
 		private void btnSettings_Click(object sender, System.EventArgs e)
