@@ -90,7 +90,15 @@ namespace coLinuxManager
 		[STAThread]
 		static void Main() 
 		{
+			Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(FormMain.Application_ThreadException);
 			Application.Run(new FormMain());
+		}
+
+		// The one block that catches the program's errors, LinuxManagerException among them:
+		// the user is told and the program goes on.
+		private static void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
+		{
+			MessageBox.Show(e.Exception.Message, "coLinux Manager");
 		}
 
 		private void FormMain_Load(object sender, System.EventArgs e)
@@ -118,6 +126,9 @@ namespace coLinuxManager
 
 		private void btnSettings_Click(object sender, System.EventArgs e)
 		{
+			FormSettings objSettings = new FormSettings();
+			objSettings.ShowDialog(this);
+			objSettings.Dispose();
 		}
 	}
 }

@@ -15,16 +15,37 @@ namespace coLinuxManager.Tests
 	public class FormMainTests
 	{
 		[Fact]
-		public void MainOpensTheMainWindow()
+		public void MainOpensTheMainWindowAndShowsItsErrorsInOneBlock()
 		{
 			string strTitle = null;
+			string strCaption = null;
+			Form objMain = null;
 			EventHandler objIdle = delegate
 			{
-				if (Application.OpenForms.Count > 0)
+				if (objMain == null && Application.OpenForms.Count > 0)
 				{
-					Form objForm = Application.OpenForms[0];
-					strTitle = objForm.Text;
-					objForm.Close();
+					objMain = Application.OpenForms[0];
+					strTitle = objMain.Text;
+					// An error raised in one of the window's events, as a dialog's link raises it.
+					PaintEventHandler objThrow = null;
+					objThrow = delegate
+					{
+						objMain.Paint -= objThrow;
+						throw new LinuxManagerException("Failed to launch Internet Explorer.");
+					};
+					objMain.Paint += objThrow;
+					objMain.Invalidate();
+				}
+				else if (Application.OpenForms.Count > 1)
+				{
+					// The message box: the error reached the one handler and the program goes on.
+					Form objBox = Application.OpenForms[1];
+					strCaption = objBox.Text;
+					objBox.Close();
+				}
+				else if (strCaption != null)
+				{
+					objMain.Close();
 				}
 			};
 			Application.Idle += objIdle;
@@ -37,6 +58,7 @@ namespace coLinuxManager.Tests
 				Application.Idle -= objIdle;
 			}
 			Assert.Equal("coLinux Manager", strTitle);
+			Assert.Equal("coLinux Manager", strCaption);
 		}
 
 		[Fact]
