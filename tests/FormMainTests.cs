@@ -20,6 +20,7 @@ namespace coLinuxManager.Tests
 			string strTitle = null;
 			string strCaption = null;
 			Form objMain = null;
+			Form objBox = null;
 			EventHandler objIdle = delegate
 			{
 				if (objMain == null && Application.OpenForms.Count > 0)
@@ -39,12 +40,14 @@ namespace coLinuxManager.Tests
 				else if (Application.OpenForms.Count > 1)
 				{
 					// The message box: the error reached the one handler and the program goes on.
-					Form objBox = Application.OpenForms[1];
+					objBox = Application.OpenForms[1];
 					strCaption = objBox.Text;
 					objBox.Close();
 				}
-				else if (strCaption != null)
+				else if (strCaption != null && !objBox.Modal)
 				{
+					// Only once the box's own loop has returned: closed inside it, the main window
+					// would leave Application.Run waiting.
 					objMain.Close();
 				}
 			};
