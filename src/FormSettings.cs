@@ -41,8 +41,8 @@ namespace coLinuxManager
 			}
 			catch (Exception ex)
 			{
-				// Any failure other than a missing file surfaces here, wrapped, and aborts
-				// construction of the form.
+				// Any failure other than a missing file or an isolated-storage error surfaces here,
+				// wrapped, and aborts construction of the form.
 				throw new LinuxManagerException("Unable to retreive user preferences", ex);
 			}
 		}
@@ -330,16 +330,16 @@ namespace coLinuxManager
 		private bool GetPreferences()
 		{
 			bool blnReturn = false;
-			IsolatedStorageFile isoFile;
-			IsolatedStorageFileStream isoStream;
+			IsolatedStorageFile isoFile = null;
+			IsolatedStorageFileStream isoStream = null;
 
 			try
 			{
 				// The store is opened here but the stream below names no store, so the file is
 				// looked up in its own default scope rather than in isoFile.
 				isoFile = IsolatedStorageFile.GetStore(IsolatedStorageScope.Assembly | IsolatedStorageScope.User | IsolatedStorageScope.Domain, null, null );
-				// FileMode.Open throws FileNotFoundException when nothing was saved yet; that is
-				// caught below so the dialog opens with empty fields.
+				// FileMode.Open throws FileNotFoundException or IsolatedStorageException when nothing
+				// was saved yet; both are caught below so the dialog opens with empty fields.
 				isoStream = new IsolatedStorageFileStream("coLinuxManager", FileMode.Open, FileAccess.Read, FileShare.Read);
 
 				try
@@ -368,6 +368,21 @@ namespace coLinuxManager
 			}
 			catch (FileNotFoundException)
 			{
+			}
+			catch (IsolatedStorageException)
+			{
+			}
+			finally
+			{
+				// Closes the stream and store when a read fails as well.
+				if (isoStream != null)
+				{
+					isoStream.Close();
+				}
+				if (isoFile != null)
+				{
+					isoFile.Close();
+				}
 			}
 			// True only when both lines were read; the constructor ignores the result.
 			return blnReturn;
